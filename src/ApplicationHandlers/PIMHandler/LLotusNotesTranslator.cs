@@ -408,7 +408,11 @@ namespace Calbelia.Pen.ApplicationHandlers.PIMHandler
 					m_comlnUIDoc.GetType().InvokeMember("Import", BindingFlags.InvokeMethod, null, m_comlnUIDoc, lnParamFile);
 				}
 			}
-			catch {}
+			catch
+			{
+				// A page that can't be imported fails the item: the caller reports it
+				throw;
+			}
 		}
 		#endregion
 	}
