@@ -79,19 +79,18 @@ namespace Calbelia.Pen.ApplicationHandlers.PIMHandler
 				// Environmental string used by both email and task handlers
 				object[] strEnvironment={NLS_MAILSERVER, true};
 				// Stores mail server
-				object userName = null;
+				object mailServer = null;
 				// Stores mail file - file name (8023)
 				object mailFile = null;
 				// Compose document parameters
 				object[] composeParams = new object[5];
-                object notesWindow = null;
                 // Set style used to determine if notes window is minimized
                 long setStyle = 0;
 							
 			   			    
                 // Fetch useful Environmental Strings first since there are used by both mail and task
                 strEnvironment[0] = NLS_MAILSERVER; strEnvironment[1] = true;
-                userName = m_lnSession.GetType().InvokeMember("GetEnvironmentString", BindingFlags.InvokeMethod, null,  m_lnSession, strEnvironment );
+                mailServer = m_lnSession.GetType().InvokeMember("GetEnvironmentString", BindingFlags.InvokeMethod, null,  m_lnSession, strEnvironment );
                 strEnvironment[0] = NLS_MAILFILE; strEnvironment[1] = true;
                 mailFile = m_lnSession.GetType().InvokeMember("GetEnvironmentString", BindingFlags.InvokeMethod, null,  m_lnSession, strEnvironment );
                 // Get current location and reset it (for Lotus Notes)
@@ -106,7 +105,7 @@ namespace Calbelia.Pen.ApplicationHandlers.PIMHandler
                     try
                     {
                         // Compose document parameters
-                        composeParams[0] = userName; composeParams[1] = mailFile; composeParams[2] = NLS_TODO;
+                        composeParams[0] = mailServer; composeParams[1] = mailFile; composeParams[2] = NLS_TODO;
                         composeParams[3] = string.Empty; composeParams[4] = string.Empty;
                         lnNewDocument = m_lnUIwk.GetType().InvokeMember("ComposeDocument", BindingFlags.InvokeMethod, null, m_lnUIwk, composeParams );
                     }
@@ -124,16 +123,15 @@ namespace Calbelia.Pen.ApplicationHandlers.PIMHandler
                 try
                 {
                     //Test if there is a Lotus Notes 6 process running
-                    Process[] m_Processes = Process.GetProcessesByName("NLNOTES");
-                    if(m_Processes.Length != 0)
+                    Process[] processes = Process.GetProcessesByName("NLNOTES");
+                    if(processes.Length != 0)
                     {
                         // Test if Lotus Notes is minimized
-                        notesWindow = GetWindowLong(m_Processes[0].MainWindowHandle.ToInt32(), GWL_STYLE );
-                        setStyle = ( int )notesWindow;
+                        setStyle = GetWindowLong(processes[0].MainWindowHandle.ToInt32(), GWL_STYLE );
                         if((setStyle & (WS_MINIMIZED)) == WS_MINIMIZED)
                         {
                             // Restore Lotus Notes window if it is minimized
-                            Win32.ShowWindow(m_Processes[0].MainWindowHandle, 9);
+                            Win32.ShowWindow(processes[0].MainWindowHandle, 9);
                         }
                     }
                 }
@@ -146,7 +144,7 @@ namespace Calbelia.Pen.ApplicationHandlers.PIMHandler
                 try
                 {
                     // Compose document parameters
-                    composeParams[0] = userName; composeParams[1] = mailFile; composeParams[2] = lnAction;
+                    composeParams[0] = mailServer; composeParams[1] = mailFile; composeParams[2] = lnAction;
                     composeParams[3] = 500; composeParams[4] = 500;
                     // Case 8021: need to call compose twice
                     m_comlnUIDoc = m_lnUIwk.GetType().InvokeMember("ComposeDocument", BindingFlags.InvokeMethod, null, m_lnUIwk, composeParams ); 
