@@ -215,8 +215,8 @@ namespace Calbelia.Pen.ApplicationHandlers.PIMHandler
                 }
 				
 				// Attach the pages
-                for (long i = m_slPenDocument.Count; i > 0; i--)
-                    Attach(LImageHelper.CreateTemporaryImage((LDocumentRenderer)m_slPenDocument.GetByIndex((int)i - 1)));
+                for (int i = m_slPenDocument.Count; i > 0; i--)
+                    Attach(LImageHelper.CreateTemporaryImage((LDocumentRenderer)m_slPenDocument.GetByIndex(i - 1)));
 					
                 value = true;
 			}
@@ -274,8 +274,8 @@ namespace Calbelia.Pen.ApplicationHandlers.PIMHandler
 				}
 				
 				// Process pages
-                for (long i = m_slPenDocument.Count; i > 0; i--)
-                    Attach(LImageHelper.CreateTemporaryImage((LDocumentRenderer)m_slPenDocument.GetByIndex((int)i - 1)));
+                for (int i = m_slPenDocument.Count; i > 0; i--)
+                    Attach(LImageHelper.CreateTemporaryImage((LDocumentRenderer)m_slPenDocument.GetByIndex(i - 1)));
 
                 value = true;
 			}
@@ -357,8 +357,8 @@ namespace Calbelia.Pen.ApplicationHandlers.PIMHandler
 					m_comlnUIDoc.GetType().InvokeMember("FieldSetText", BindingFlags.InvokeMethod, null, m_comlnUIDoc, lnParam );
 				}
 				
-				for (long i = m_slPenDocument.Count; i > 0; i--)
-					Attach(LImageHelper.CreateTemporaryImage((LDocumentRenderer)m_slPenDocument.GetByIndex((int)i - 1)));
+				for (int i = m_slPenDocument.Count; i > 0; i--)
+					Attach(LImageHelper.CreateTemporaryImage((LDocumentRenderer)m_slPenDocument.GetByIndex(i - 1)));
 					
                 value = true;
 			}
