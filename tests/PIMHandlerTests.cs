@@ -73,7 +73,7 @@ namespace Calbelia.Pen.Tests
 			}
 		}
 
-		#region One test a job
+		#region Creating each item
 		[Theory]
 		[InlineData("2000")]
 		[InlineData("97")]
@@ -163,7 +163,7 @@ namespace Calbelia.Pen.Tests
 		}
 		#endregion
 
-		#region Rules the jobs rest on
+		#region Page order, unset tags and the advertisement
 		[Fact]
 		public void PagesFollowPageNumbersAndFrontPageFillsItem()
 		{
