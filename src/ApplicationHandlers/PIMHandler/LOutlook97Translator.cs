@@ -64,8 +64,8 @@ namespace Calbelia.Pen.ApplicationHandlers.PIMHandler
 			try
 			{							
 				//email doc rendered object
-				Calbelia.Pen.Document.LDocument olDoc = aDocRend.Document;
-				Calbelia.Pen.Document.Email objNMEmail = new Calbelia.Pen.Document.Email(ref olDoc);
+				Calbelia.Pen.Document.LDocument tempDoc = aDocRend.Document;
+				Calbelia.Pen.Document.Email email = new Calbelia.Pen.Document.Email(ref tempDoc);
 				
 				m_olNameSpace.Logon(null, null, true, true);
 
@@ -73,8 +73,8 @@ namespace Calbelia.Pen.ApplicationHandlers.PIMHandler
 				m_olMail.Display(0);
 				m_olMail.Subject = aDocRend.Document.EditableEmbeddedTags.Subject;
 				m_olMail.To = aDocRend.Document.EditableEmbeddedTags.To;
-				m_olMail.CC = objNMEmail.Cc;
-				m_olMail.BCC = objNMEmail.Bcc;			
+				m_olMail.CC = email.Cc;
+				m_olMail.BCC = email.Bcc;			
 				m_olMail.NoAging = true;
 				
 				nAttachmentPosition = m_slPenDocRend.Count;
